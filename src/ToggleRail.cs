@@ -1,0 +1,72 @@
+using UnityEngine;
+using DG.Tweening;
+
+
+/// <summary>
+/// Rail segment that scales in and out along Y; hiding only disables child renderers, so the object
+/// and its colliders keep existing.
+/// </summary>
+public class ToggleRail : MonoBehaviour {
+
+	
+	public bool railOn;
+
+	void Start () {
+
+		hide();
+		
+	}
+
+	/// <summary>
+	/// Flips railOn immediately, before the tween finishes, so a second call mid-animation reverses
+	/// from the new state.
+	/// </summary>
+	public void toggleRail() {
+
+		if(railOn) {
+
+			Sequence scalingSeq = DOTween.Sequence();
+			scalingSeq.Append(transform.DOPunchScale (new Vector3 (0, 0.5f, 0), 0.1f, 8, 1f)).Append(transform.DOScaleY(0f, 0.3f)).OnComplete(hide);
+
+			railOn = false;
+		}
+		else {
+			
+			// Renderers must be enabled before scaling up, otherwise the grow animation is
+			// invisible.
+			show();
+
+			Sequence scalingSeq = DOTween.Sequence();
+			scalingSeq.Append(transform.DOScaleY(1f, 0.3f)).Append(transform.DOPunchScale (new Vector3 (0, 0.5f, 0), 0.1f, 8, 1f));
+
+			railOn = true;
+
+		}
+
+
+	}
+
+
+    void hide() {
+
+		foreach(MeshRenderer mr in GetComponentsInChildren<MeshRenderer>()) {
+
+			mr.enabled = false;
+
+		}
+
+	}
+
+	void show() {
+
+		foreach(MeshRenderer mr in GetComponentsInChildren<MeshRenderer>()) {
+
+			mr.enabled = true;
+
+		}
+
+	}
+
+
+
+}
