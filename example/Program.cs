@@ -91,6 +91,12 @@ public static class Program
 			if (GameObject.Find("Rail" + i).GetComponent<ToggleRail>().railOn)
 				on.Add(i);
 		string status = string.Format(CultureInfo.InvariantCulture, "{0:F2}s {1}, music {2}, coins {3}, switches on [{4}]", Time.time, state, engine.isPlayingSound ? "on" : "off", coinScript.count, string.Join(",", on));
+		List<int> bombs = new List<int>();
+		for (int i = 0; i < engine.bombs.Count; i++)
+			if (engine.bombs[i].GetComponent<bombScript>().active)
+				bombs.Add(i);
+		List<string> arrows = engine.arrows.FindAll(arrow => arrow.transform.GetChild(0).GetComponent<MeshRenderer>().enabled).ConvertAll(arrow => arrow.name);
+		status += string.Format(", bombs at slots [{0}], arrows shown [{1}]", string.Join(",", bombs), string.Join(",", arrows));
 		foreach (GameObject train in new[] { engine.trainPrefabs[0], engine.trainPrefabs[2] })
 		{
 			driver d = train.GetComponent<driver>();

@@ -440,11 +440,14 @@ public class Engine : MonoBehaviour
 		// And now we activate the right coin by pressing the corresponding script
 		if (! coins [rldex].GetComponent<coinScript> ().active && ! bombs[rldex].GetComponent<bombScript>().active) 
 		{
-			// A coin is placed only when that slot holds neither a coin nor a bomb. For a bomb
-			// request nothing more is spawned besides bombs[7] above.
+			// A coin or a bomb is placed only when that slot holds neither a coin nor a bomb.
 			if (obj == "coin")
 			{
 				coins [rldex].GetComponent<coinScript> ().toggleCoin (20f, velocity);
+			}
+			else
+			{
+				bombs [rldex].GetComponent<bombScript> ().toggleBomb (15f, velocity);
 			}
 		}
 

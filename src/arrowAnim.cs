@@ -60,10 +60,22 @@ public class arrowAnim : MonoBehaviour {
 
     void hide() {
 
+		foreach(MeshRenderer mr in GetComponentsInChildren<MeshRenderer>()) {
+
+			mr.enabled = false;
+
+		}
+
 	}
 
 	void show() {
-		
+
+		foreach(MeshRenderer mr in GetComponentsInChildren<MeshRenderer>()) {
+
+			mr.enabled = true;
+
+		}
+
 	}
 
 }

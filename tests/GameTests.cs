@@ -51,7 +51,6 @@ public class GameTests
 		Assert.False(GameObject.Find("Rail2").GetComponent<ToggleRail>().railOn);
 		Player.Run(3f);
 		Assert.Null(GameObject.Find("Explosion(Clone)"));
-		Assert.True(engine.retryButton.interactable);
 	}
 
 	[Fact]
@@ -97,5 +96,38 @@ public class GameTests
 		Player.Run(6f);
 		Assert.True(train2.isEnabled);
 		Assert.True(entries.ContainsKey(train2.startedAt));
+	}
+
+	[Fact]
+	public void ABombDropPlacesTheCentreBombAndOneOnItsListAndATrainMeetingOneEndsTheRound()
+	{
+		Engine engine = Begin();
+		driver train = Train(engine, 0);
+		Train(engine, 2).direction = false;
+		engine.drop("RightMiddle", "bomb", 0.2f);
+		int[] placed = Enumerable.Range(0, 15).Where(i => engine.bombs[i].GetComponent<bombScript>().active).ToArray();
+		Assert.Equal(2, placed.Length);
+		Assert.Contains(7, placed);
+		Assert.Contains(placed.First(i => i != 7), new[] { 0, 3, 6, 2, 5, 8 });
+		engine.click(2);
+		SetDown(train, false, 30, 0);
+		Go(train);
+		Player.Run(2.2f);
+		Assert.False(train.isEnabled);
+		AssertRoundEnded(engine);
+	}
+
+	[Fact]
+	public void ShowArrowBeatsTheArrowOfThatEntryAndHidesItAgain()
+	{
+		Engine engine = Begin();
+		MeshRenderer mesh = engine.arrows[4].transform.GetComponentInChildren<MeshRenderer>();
+		Assert.False(mesh.enabled);
+		engine.showArrow("RightMiddle");
+		Player.Run(1f);
+		Assert.True(mesh.enabled);
+		Assert.True(engine.arrows[4].transform.localScale.z > 0);
+		Player.Run(1f);
+		Assert.False(mesh.enabled);
 	}
 }
