@@ -666,8 +666,7 @@ public class driver : MonoBehaviour {
         freeStartPositionsRight.Add(7);
 
         // Each other train's reported position knocks out the entry slots it would meet; the
-        // number is a path code from getPathfromCurrentIndex, not a rail index. Removing a value
-        // that is not in the list leaves the list unchanged.
+        // number is a path code from getPathfromCurrentIndex, not a rail index.
         foreach (GameObject train in GameObject.FindGameObjectsWithTag("train"))
         {
             if (train != this.gameObject)
@@ -683,7 +682,7 @@ public class driver : MonoBehaviour {
                 {
                     if (trainDriver.globalPosition == 9)
                     {
-                        freeStartPositionsLeft.Remove(20);
+                        freeStartPositionsRight.Remove(20);
                     }
                     else if (trainDriver.globalPosition == 7)
                     {
@@ -692,7 +691,7 @@ public class driver : MonoBehaviour {
                     }
                     else if (trainDriver.globalPosition == 11)
                     {
-                        freeStartPositionsLeft.Remove(21);
+                        freeStartPositionsRight.Remove(19);
                     }
                 }
 
@@ -704,7 +703,7 @@ public class driver : MonoBehaviour {
                     }
                     else if (trainDriver.globalPosition == 7)
                     {
-                        freeStartPositionsRight.Remove(1);
+                        freeStartPositionsLeft.Remove(1);
 
                     }
                     else if (trainDriver.globalPosition == 5)
@@ -715,7 +714,7 @@ public class driver : MonoBehaviour {
 
                 if (trainDriver.globalPosition == 12)
                 {
-                    freeStartPositionsLeft.Remove(20);
+                    freeStartPositionsRight.Remove(20);
                 }
                 else if (trainDriver.globalPosition == 13)
                 {
@@ -724,7 +723,7 @@ public class driver : MonoBehaviour {
                 }
                 else if (trainDriver.globalPosition == 14)
                 {
-                    freeStartPositionsLeft.Remove(21);
+                    freeStartPositionsRight.Remove(19);
                 }
 
             }

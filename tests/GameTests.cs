@@ -35,6 +35,7 @@ public class GameTests
 		Player.Frame();
 	}
 
+	// Lets these trains run, as the countdown's end and the respawn do.
 	static void Go(params driver[] trains)
 	{
 		Engine.isPlaying = Engine.inGame = true;
@@ -42,6 +43,7 @@ public class GameTests
 			train.isEnabled = true;
 	}
 
+	// The round is over: play stopped, an explosion for 3 s, the menu with retry back and the switches off.
 	static void AssertRoundEnded(Engine engine)
 	{
 		Assert.False(Engine.isPlaying);
@@ -129,5 +131,193 @@ public class GameTests
 		Assert.True(engine.arrows[4].transform.localScale.z > 0);
 		Player.Run(1f);
 		Assert.False(mesh.enabled);
+	}
+
+	[Fact]
+	public void ASwitchClickTurnsItsRailOnAndASecondOneOff()
+	{
+		Engine engine = Begin();
+		ToggleRail rail = GameObject.Find("Rail3").GetComponent<ToggleRail>();
+		MeshRenderer mesh = rail.transform.GetComponentInChildren<MeshRenderer>();
+		Assert.False(mesh.enabled);
+		engine.click(3);
+		Assert.True(rail.railOn && mesh.enabled);
+		Player.Run(0.5f);
+		engine.click(3);
+		Assert.False(rail.railOn);
+		Assert.True(mesh.enabled);
+		Player.Run(0.5f);
+		Assert.False(mesh.enabled);
+	}
+
+	[Fact]
+	public void ATrainTakesTheRailThatTheSwitchesGiveAndRespawnsAtTheTrackEnd()
+	{
+		Engine engine = Begin();
+		driver rightGoing = Train(engine, 2), leftGoing = Train(engine, 0);
+		engine.click(1);
+		SetDown(rightGoing, true, -45, 9);
+		SetDown(leftGoing, false, 45, 9);
+		Assert.Equal(7, rightGoing.globalPosition);
+		Assert.Equal(9, leftGoing.globalPosition);
+		Go(rightGoing, leftGoing);
+		Player.Run(0.4f);
+		rightGoing.isEnabled = false;
+		Assert.True(rightGoing.transform.position.z < 8 && rightGoing.transform.position.x > -44);
+		Assert.True(leftGoing.transform.position.z == 9 && leftGoing.transform.position.x < 44);
+		for (int i = 0; i < 1000 && leftGoing.isEnabled; i++)
+			Player.Frame();
+		Assert.False(leftGoing.isEnabled);
+		Assert.Equal(entries[leftGoing.startedAt], leftGoing.transform.position);
+	}
+
+	[Fact]
+	public void ATrainCatchesACoinAndAnUntouchedCoinRemovesItself()
+	{
+		Engine engine = Begin();
+		coinScript caught = engine.coins[4].GetComponent<coinScript>(), untouched = engine.coins[0].GetComponent<coinScript>();
+		caught.toggleCoin(20f, 0.2f);
+		untouched.toggleCoin(20f, 1.2f);
+		driver train = Train(engine, 0);
+		SetDown(train, false, 30, 0);
+		Go(train);
+		Player.Run(1.9f);
+		Assert.Equal(1, coinScript.count);
+		Assert.Equal("1", GameObject.Find("Money").GetComponentsInChildren<Text>()[0].text);
+		Assert.False(caught.GetComponent<MeshRenderer>().enabled);
+		Assert.True(untouched.active);
+		Player.Run(0.1f);
+		Assert.False(untouched.active);
+	}
+
+	[Fact]
+	public void TwoRunningTrainsMeetingEndTheRound()
+	{
+		Engine engine = Begin();
+		driver train0 = Train(engine, 0), train2 = Train(engine, 2);
+		engine.click(2);
+		SetDown(train0, true, -30, 0);
+		SetDown(train2, false, 30, 0);
+		Go(train0, train2);
+		Player.Run(2.5f);
+		AssertRoundEnded(engine);
+	}
+
+	[Fact]
+	public void PauseInARoundStopsTimeAndTheTrainsAndASecondResumes()
+	{
+		Engine engine = Begin();
+		Player.Run(0.5f);
+		engine.togglePause();
+		Assert.Equal(1f, Time.timeScale);
+		engine.initGame();
+		Player.Run(8f);
+		driver train = Train(engine, 0);
+		Assert.True(train.train.isPlaying);
+		Vector3 at = train.transform.position;
+		engine.togglePause();
+		Player.Run(1f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(at, train.transform.position);
+		Assert.False(engine.track.isPlaying || train.train.isPlaying);
+		Assert.Same(engine.play, engine.pauseButton1.GetComponent<Image>().sprite);
+		engine.togglePause();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Engine.isPlaying && engine.track.isPlaying && train.train.isPlaying);
+		Assert.Same(engine.pause, engine.pauseButton1.GetComponent<Image>().sprite);
+	}
+
+	[Fact]
+	public void TheMenuMusicButtonMutesEverySoundAndTheInGameOneUnmutes()
+	{
+		Engine engine = Begin();
+		engine.toggleAudio();
+		Assert.Equal(new[] { 0f, 0f }, new[] { engine.track.volume, Train(engine, 2).crash.volume });
+		engine.toggleAudio2();
+		Assert.Equal(new[] { 1f, 1f }, new[] { engine.track.volume, Train(engine, 2).crash.volume });
+	}
+
+	[Fact]
+	public void ShareSendsTheIntentWithTheScreenshotOnceItIsWritten()
+	{
+		Engine engine = Begin();
+		engine.shareImage();
+		string[] first = AndroidJavaObject.startedIntent.calls.Select(call => call.Key + " " + string.Join(" ", call.Value)).ToArray();
+		Assert.Contains("setAction android.content.Intent.ACTION_SEND", first);
+		Assert.Contains("setType image/*", first);
+		Assert.Contains("putExtra android.content.Intent.EXTRA_SUBJECT Can you beat me?", first);
+		Assert.Contains(first, call => call.StartsWith("putExtra android.content.Intent.EXTRA_TITLE "));
+		Assert.Contains(first, call => call.StartsWith("putExtra android.content.Intent.EXTRA_TEXT "));
+		Assert.DoesNotContain(first, call => call.Contains("EXTRA_STREAM"));
+		Player.Frame();
+		engine.shareImage();
+		Assert.Contains(AndroidJavaObject.startedIntent.calls, call => call.Value[0].Equals("android.content.Intent.EXTRA_STREAM"));
+	}
+
+	[Fact]
+	public void QuitEndsTheGameOnceTheButtonsPopHasEnded()
+	{
+		Engine engine = Begin();
+		engine.quitGame();
+		Player.Run(0.38f);
+		Assert.False(Player.quit);
+		Player.Run(0.04f);
+		Assert.True(Player.quit);
+	}
+
+	[Fact]
+	public void PathCodesDependOnTheDirection()
+	{
+		driver train = Train(Begin(), 0);
+		train.direction = true;
+		Assert.Equal(new[] { 0, 7, 7, 12, 14, 0 }, new[] { 0, 4, 9, 15, 19, 21 }.Select(train.getPathfromCurrentIndex));
+		train.direction = false;
+		Assert.Equal(new[] { 0, 7, 0, 7, 14, 0 }, new[] { 0, 4, 9, 15, 19, 21 }.Select(train.getPathfromCurrentIndex));
+	}
+
+	[Fact]
+	public void ARespawnNeverChoosesAnEntryThatTheOtherTrainHolds()
+	{
+		Engine engine = Begin();
+		driver train = Train(engine, 0), other = Train(engine, 2);
+		Engine.isPlaying = true;
+		SetDown(other, true, 45, 9);
+		AssertRespawnsAvoid(engine, train, "RightUp");
+		SetDown(other, false, -30, 0);
+		AssertRespawnsAvoid(engine, train, "LeftMiddle");
+	}
+
+	static void AssertRespawnsAvoid(Engine engine, driver train, string held)
+	{
+		HashSet<string> chosen = new HashSet<string>();
+		for (int i = 0; i < 30; i++)
+		{
+			engine.StartCoroutine(train.waitAndGoToStartPoint(5f));
+			chosen.Add(train.startedAt);
+		}
+		Assert.Equal(entries.Keys.Where(entry => entry != held), chosen.OrderBy(entry => entries.Keys.ToList().IndexOf(entry)));
+	}
+
+	[Fact]
+	public void ACoinDropAvoidsTheTrainsLineAndTakenSlots()
+	{
+		Engine engine = Begin();
+		engine.bombs[8].GetComponent<bombScript>().toggleBomb(15f, 0.2f);
+		for (int i = 0; i < 40; i++)
+			engine.drop("LeftUp", "coin", 0.2f);
+		int[] placed = Enumerable.Range(0, 15).Where(i => engine.coins[i].GetComponent<coinScript>().active).ToArray();
+		Assert.Equal(new[] { 7, 10, 11, 13, 14 }, placed);
+	}
+
+	[Fact]
+	public void DifficultyRisesToItsCapAndResets()
+	{
+		Engine engine = Begin();
+		driver train = Train(engine, 0);
+		Go(train);
+		Player.Run(3f);
+		Assert.Equal(0.6f, train.dropBombTreshold);
+		train.resetDifficulty();
+		Assert.Equal(0.3f, train.dropBombTreshold);
 	}
 }
