@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -659,15 +660,25 @@ public class Engine : MonoBehaviour
 
 	public void shareImage()
 	{
-		// The screenshot is written at the end of the frame, so share attaches the image only if
-		// the file already exists when it checks; otherwise the text is sent alone.
-		Application.CaptureScreenshot("Bla.png");
 		// The path must match where CaptureScreenshot stores a bare file name on the device, which
 		// is persistentDataPath.
-		share (Application.persistentDataPath+"/Bla.png", "Can you beat me?", "RAILS MASTER", shareText+gameLink);
+		string path = Application.persistentDataPath+"/Bla.png";
+		// The screenshot is written at the end of the frame, so the last one is removed first and
+		// the share waits for the new one.
+		File.Delete(path);
+		Application.CaptureScreenshot("Bla.png");
+		StartCoroutine(shareWhenCaptured(path));
 
 		Sequence mySequence = DOTween.Sequence();
 		mySequence.Append(this.shareButton.transform.DOScale(new Vector3(1.3f, 1.3f, 1.3f), 0.2f));
 		mySequence.Append(this.shareButton.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f));
+	}
+
+	// Shares once the screenshot is there; after 60 frames without it the text is sent alone.
+	IEnumerator shareWhenCaptured(string path)
+	{
+		for (int frames = 0; frames < 60 && !File.Exists(path); frames++)
+			yield return null;
+		share (path, "Can you beat me?", "RAILS MASTER", shareText+gameLink);
 	}
 }

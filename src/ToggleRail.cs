@@ -10,6 +10,7 @@ public class ToggleRail : MonoBehaviour {
 
 	
 	public bool railOn;
+	Sequence scalingSeq;
 
 	void Start () {
 
@@ -23,9 +24,14 @@ public class ToggleRail : MonoBehaviour {
 	/// </summary>
 	public void toggleRail() {
 
+		// The last toggle's animation stops first, so a hide still running can't hide a rail
+		// turned on again.
+		if(scalingSeq != null)
+			scalingSeq.Kill();
+
 		if(railOn) {
 
-			Sequence scalingSeq = DOTween.Sequence();
+			scalingSeq = DOTween.Sequence();
 			scalingSeq.Append(transform.DOPunchScale (new Vector3 (0, 0.5f, 0), 0.1f, 8, 1f)).Append(transform.DOScaleY(0f, 0.3f)).OnComplete(hide);
 
 			railOn = false;
@@ -36,7 +42,7 @@ public class ToggleRail : MonoBehaviour {
 			// invisible.
 			show();
 
-			Sequence scalingSeq = DOTween.Sequence();
+			scalingSeq = DOTween.Sequence();
 			scalingSeq.Append(transform.DOScaleY(1f, 0.3f)).Append(transform.DOPunchScale (new Vector3 (0, 0.5f, 0), 0.1f, 8, 1f));
 
 			railOn = true;

@@ -100,9 +100,9 @@ public class driver : MonoBehaviour {
             velocity = 0.7f;
         }
 
-        // This has no floor and difficultyTimer is never cleared, so the wait can go negative over
-        // a long session.
-        waitTimeSecondaryTrain -= difficultyTimer / 50f;
+        // The wait shrinks by deltaTime/50, about 0.02 a second. It has no floor, so a round of
+        // over 400 s takes it below zero.
+        waitTimeSecondaryTrain -= Time.deltaTime / 50f;
 
     }
 

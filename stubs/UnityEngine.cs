@@ -70,7 +70,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static string persistentDataPath { get { return Path.Combine(Path.GetTempPath(), "player-" + Environment.ProcessId); } }
+		// A folder that is there, as on the device.
+		public static string persistentDataPath { get { return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "player-" + Environment.ProcessId)).FullName; } }
 
 		public static void Quit()
 		{
@@ -480,7 +481,6 @@ namespace UnityEngine
 				}
 			if (screenshot != null)
 			{
-				Directory.CreateDirectory(Application.persistentDataPath);
 				File.WriteAllBytes(Path.Combine(Application.persistentDataPath, screenshot), new byte[0]);
 				screenshot = null;
 			}

@@ -146,6 +146,12 @@ public class GameTests
 		engine.click(3);
 		Assert.False(rail.railOn);
 		Assert.True(mesh.enabled);
+		// Turned on again while its hide still runs, the rail stays shown.
+		Player.Run(0.2f);
+		engine.click(3);
+		Player.Run(0.5f);
+		Assert.True(rail.railOn && mesh.enabled);
+		engine.click(3);
 		Player.Run(0.5f);
 		Assert.False(mesh.enabled);
 	}
@@ -241,16 +247,22 @@ public class GameTests
 	public void ShareSendsTheIntentWithTheScreenshotOnceItIsWritten()
 	{
 		Engine engine = Begin();
+		AndroidJavaObject.startedIntent = null;
 		engine.shareImage();
+		Assert.Null(AndroidJavaObject.startedIntent);
+		Player.Run(0.1f);
 		string[] first = AndroidJavaObject.startedIntent.calls.Select(call => call.Key + " " + string.Join(" ", call.Value)).ToArray();
 		Assert.Contains("setAction android.content.Intent.ACTION_SEND", first);
 		Assert.Contains("setType image/*", first);
 		Assert.Contains("putExtra android.content.Intent.EXTRA_SUBJECT Can you beat me?", first);
 		Assert.Contains(first, call => call.StartsWith("putExtra android.content.Intent.EXTRA_TITLE "));
 		Assert.Contains(first, call => call.StartsWith("putExtra android.content.Intent.EXTRA_TEXT "));
-		Assert.DoesNotContain(first, call => call.Contains("EXTRA_STREAM"));
-		Player.Frame();
+		Assert.Contains(first, call => call.StartsWith("putExtra android.content.Intent.EXTRA_STREAM "));
+		// A second share waits for its own screenshot, not the one the first left.
+		AndroidJavaObject.startedIntent = null;
 		engine.shareImage();
+		Assert.Null(AndroidJavaObject.startedIntent);
+		Player.Run(0.1f);
 		Assert.Contains(AndroidJavaObject.startedIntent.calls, call => call.Value[0].Equals("android.content.Intent.EXTRA_STREAM"));
 	}
 
@@ -283,7 +295,15 @@ public class GameTests
 		Engine.isPlaying = true;
 		SetDown(other, true, 45, 9);
 		AssertRespawnsAvoid(engine, train, "RightUp");
+		SetDown(other, true, 15, 9);
+		AssertRespawnsAvoid(engine, train, "RightUp");
+		SetDown(other, true, 15, -9);
+		AssertRespawnsAvoid(engine, train, "RightDown");
+		SetDown(other, true, 45, -9);
+		AssertRespawnsAvoid(engine, train, "RightDown");
 		SetDown(other, false, -30, 0);
+		AssertRespawnsAvoid(engine, train, "LeftMiddle");
+		SetDown(other, false, 30, 0);
 		AssertRespawnsAvoid(engine, train, "LeftMiddle");
 	}
 
@@ -310,7 +330,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void DifficultyRisesToItsCapAndResets()
+	public void DifficultyRisesToItsCapAndResetsAndTheSecondTrainStillWaitsToRespawn()
 	{
 		Engine engine = Begin();
 		driver train = Train(engine, 0);
@@ -319,5 +339,12 @@ public class GameTests
 		Assert.Equal(0.6f, train.dropBombTreshold);
 		train.resetDifficulty();
 		Assert.Equal(0.3f, train.dropBombTreshold);
+		// Ten seconds into a round, the second train at the track end waits at least 4 s there.
+		driver second = Train(engine, 2);
+		second.difficultyTimer = 10f;
+		SetDown(second, false, -45, 9);
+		Go(second);
+		Player.Run(3.5f);
+		Assert.Equal(new Vector3(-60, 0, 9), second.transform.position);
 	}
 }
