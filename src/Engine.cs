@@ -307,11 +307,10 @@ public class Engine : MonoBehaviour
 
 	public void showArrow(string s)
 	{
-		// Initilaize to avoid null error
-		GameObject go = new GameObject();
+		// Set by the switch below
+		GameObject go = null;
 
-		// s must be one of the six side names. Any other value leaves go as an empty object with
-		// no arrowAnim.
+		// s must be one of the six side names. Any other value leaves go null.
 		menuSound2.Play ();
 		// For that position we activate the correspoding arrow
 		switch (s) 

@@ -44,6 +44,8 @@ public class bombScript : MonoBehaviour {
 			Sequence scalingSeq = DOTween.Sequence();
 			scalingSeq.Append(transform.DOScale(scale+5, .3f)).Append(transform.DOScale(scale, .3f));
 			
+			// A removal still pending from the bomb's last showing is dropped first.
+			CancelInvoke("autoDestroy");
 			// UI bombs stay shown until toggled again.
 			if(!isUI)
 				Invoke("autoDestroy", 2.4f/velocity);

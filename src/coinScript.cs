@@ -48,6 +48,8 @@ public class coinScript : MonoBehaviour {
 			show();
 			Sequence scalingSeq = DOTween.Sequence();
 			scalingSeq.Append(transform.DOScale(scale+5, .3f)).Append(transform.DOScale(scale, .3f));
+			// A removal still pending from the coin's last showing is dropped first.
+			CancelInvoke("autoDestroy");
 			if(!isUI)
 				Invoke("autoDestroy", 2.4f/velocity);
 
@@ -79,8 +81,7 @@ public class coinScript : MonoBehaviour {
 
 	void catchCoin() {
 		
-		// Guards against counting the end animation twice, but count is raised before this check
-		// in OnTriggerEnter.
+		// Guards against counting the end animation twice.
 		if(active) {
 
 
@@ -99,11 +100,11 @@ public class coinScript : MonoBehaviour {
 
 	private void OnTriggerEnter(Collider coll) {
 
-		if(coll.gameObject.name == "TrainFrontal") {
+		// A coin already caught or going away counts no more while it shrinks.
+		if(coll.gameObject.name == "TrainFrontal" && active) {
 
 			GetComponent<AudioSource>().Play();
 
-			// Incremented on every trigger by the train front, whether or not the coin is active.
 			count++;
 
 			foreach (Text gui_comp in GameObject.Find("Money").GetComponentsInChildren<Text>()) {
