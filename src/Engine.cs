@@ -106,15 +106,15 @@ public class Engine : MonoBehaviour
 		{
 			// After the first round playButton has been deactivated by the countdown, so the
 			// replayed menu animation punches the retry button instead.
-			Sequence mySequence5 = DOTween.Sequence();
-			mySequence5.Append(this.tittle.transform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), 0.5f, 0, 0.7f));
-			mySequence5.Append(this.playButton.transform.DOPunchRotation(new Vector3(10, 10, 10), 0.5f, 8, 0.7f));
+			Sequence titleSequence = DOTween.Sequence();
+			titleSequence.Append(this.tittle.transform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), 0.5f, 0, 0.7f));
+			titleSequence.Append(this.playButton.transform.DOPunchRotation(new Vector3(10, 10, 10), 0.5f, 8, 0.7f));
 		}
 		else
 		{
-			Sequence mySequence5 = DOTween.Sequence();
-			mySequence5.Append(this.tittle.transform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), 0.5f, 0, 0.7f));
-			mySequence5.Append(this.retryButton.transform.DOPunchRotation(new Vector3(10, 10, 10), 0.5f, 8, 0.7f));
+			Sequence titleSequence = DOTween.Sequence();
+			titleSequence.Append(this.tittle.transform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), 0.5f, 0, 0.7f));
+			titleSequence.Append(this.retryButton.transform.DOPunchRotation(new Vector3(10, 10, 10), 0.5f, 8, 0.7f));
 		}
 
 		// Then the rest
@@ -352,7 +352,7 @@ public class Engine : MonoBehaviour
 		List<int> ids = new List<int> ();
 
 		// We'll compare two components in the power class and place a bomb or a coin so it doesn't directly collide
-		int rldex = 0 ;
+		int randomIndex = 0 ;
 
 		switch (s) 
 		{
@@ -435,19 +435,19 @@ public class Engine : MonoBehaviour
 		}
 
 		// Randomly select one of the options (with limited list -> more coins)
-		rldex = ids [Random.Range (0, ids.Count)];
+		randomIndex = ids [Random.Range (0, ids.Count)];
 
 		// And now we activate the right coin by pressing the corresponding script
-		if (! coins [rldex].GetComponent<coinScript> ().active && ! bombs[rldex].GetComponent<bombScript>().active) 
+		if (! coins [randomIndex].GetComponent<coinScript> ().active && ! bombs[randomIndex].GetComponent<bombScript>().active) 
 		{
 			// A coin or a bomb is placed only when that slot holds neither a coin nor a bomb.
 			if (obj == "coin")
 			{
-				coins [rldex].GetComponent<coinScript> ().toggleCoin (20f, velocity);
+				coins [randomIndex].GetComponent<coinScript> ().toggleCoin (20f, velocity);
 			}
 			else
 			{
-				bombs [rldex].GetComponent<bombScript> ().toggleBomb (15f, velocity);
+				bombs [randomIndex].GetComponent<bombScript> ().toggleBomb (15f, velocity);
 			}
 		}
 
@@ -465,9 +465,9 @@ public class Engine : MonoBehaviour
 			coins [15].GetComponent<coinScript> ().toggleCoin (30f, 0.2f); 
 		} else {
 			GameObject go =  GameObject.Find ("GUICoin");
-			Sequence mySequence5 = DOTween.Sequence();
-			mySequence5.Append(go.transform.DOScale(50f, 0.3f));
-			mySequence5.Append(go.transform.DOScale(30f, 0.3f));
+			Sequence coinSequence = DOTween.Sequence();
+			coinSequence.Append(go.transform.DOScale(50f, 0.3f));
+			coinSequence.Append(go.transform.DOScale(30f, 0.3f));
 		}
 
 		this.count.gameObject.SetActive(true); 
@@ -483,14 +483,14 @@ public class Engine : MonoBehaviour
 		this.musicButtonInGame.gameObject.SetActive(true);
 
 		// Sequence to make pause button appear
-		Sequence mySequence2 = DOTween.Sequence();
-		mySequence2.Append(this.pauseButton1.transform.DOScale(new Vector3(1.3f, 1.3f, 1.3f), 0.2f));
-		mySequence2.Append(this.pauseButton1.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f));
+		Sequence buttonSequence = DOTween.Sequence();
+		buttonSequence.Append(this.pauseButton1.transform.DOScale(new Vector3(1.3f, 1.3f, 1.3f), 0.2f));
+		buttonSequence.Append(this.pauseButton1.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f));
 
 		// Sequence to make music button appear
-		mySequence2 = DOTween.Sequence();
-		mySequence2.Append(this.musicButtonInGame.transform.DOScale(new Vector3(1.3f, 1.3f, 1.3f), 0.2f));
-		mySequence2.Append(this.musicButtonInGame.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f));
+		buttonSequence = DOTween.Sequence();
+		buttonSequence.Append(this.musicButtonInGame.transform.DOScale(new Vector3(1.3f, 1.3f, 1.3f), 0.2f));
+		buttonSequence.Append(this.musicButtonInGame.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f));
 	}
 
 	// Used for the Pause Button

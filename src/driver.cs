@@ -565,14 +565,14 @@ public class driver : MonoBehaviour {
         globalPosition = getCurrentPosition();
     }
 
-    public IEnumerator waitAndGoToStartPoint(float f, float f2 = 0f)
+    public IEnumerator waitAndGoToStartPoint(float waitTime, float secondaryWaitTime = 0f)
     {
         // If play has stopped when the coroutine begins, the train stays where it is.
         if (Engine.isPlaying)
         {
             if (secondaryTrain)
             {
-                yield return new WaitForSeconds(f2);
+                yield return new WaitForSeconds(secondaryWaitTime);
 
             }
             goToRandomStartPoint();
@@ -597,7 +597,7 @@ public class driver : MonoBehaviour {
             // The train is held still while the arrow for its entry shows, then released 1 s
             // later. It is disabled even during the first wait, so it cannot collide while idle.
             this.isEnabled = false;
-            yield return new WaitForSeconds(f);
+            yield return new WaitForSeconds(waitTime);
             // This is checked again because a crash during the wait can end play.
             if (Engine.isPlaying)
             {
