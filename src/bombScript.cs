@@ -101,7 +101,7 @@ public class bombScript : MonoBehaviour {
 			}
 
 
-			GameObject obj = Instantiate(explosionPrefab, transform.position, Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
 			Destroy(obj, 3);
 			print("booooom");
 		}

@@ -914,7 +914,7 @@ public class driver : MonoBehaviour {
 
     public void explode(Vector3 point)
     {
-        GameObject clone = (GameObject)Instantiate(explosionPrefab, point, Quaternion.identity);
+        GameObject clone = Instantiate(explosionPrefab, point, Quaternion.identity);
         // The explosion object removes itself after 3 seconds. Setting isPlaying to false stops
         // every driver's movement.
         Destroy(clone, 3.0f);

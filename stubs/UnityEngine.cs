@@ -93,11 +93,11 @@ namespace UnityEngine
 	{
 		public string name;
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			GameObject clone = new GameObject(original.name + "(Clone)");
 			clone.transform.position = position;
-			return clone;
+			return (T)(Object)clone;
 		}
 
 		public static void Destroy(Object obj, float t) { Player.destroys.Add(new KeyValuePair<GameObject, double>((GameObject)obj, Player.now + t)); }
