@@ -238,7 +238,6 @@ public class driver : MonoBehaviour {
                     }
                     if (GameObject.Find("Rail3").GetComponent<ToggleRail>().railOn == true && GameObject.Find("Rail4").GetComponent<ToggleRail>().railOn == true)
                     {
-                        float randomChosen = Random.value;
                         if (Random.value < 0.5)
                         {
                             currentRail = Engine.railPaths[10];
@@ -284,7 +283,6 @@ public class driver : MonoBehaviour {
                 case "RightCenter_Checker":
                     if (GameObject.Find("Rail7").GetComponent<ToggleRail>().railOn == true && GameObject.Find("Rail8").GetComponent<ToggleRail>().railOn == true)
                     {
-                        float randomChosen = Random.value;
                         if (Random.value < 0.5)
                         {
                             currentRail = Engine.railPaths[11];
@@ -343,7 +341,6 @@ public class driver : MonoBehaviour {
                 case "LeftCenter_Checker":
                     if (GameObject.Find("Rail1").GetComponent<ToggleRail>().railOn == true && GameObject.Find("Rail2").GetComponent<ToggleRail>().railOn == true)
                     {
-                        float randomChosen = Random.value;
                         if (Random.value < 0.5)
                         {
                             currentRail = Engine.railPaths[9];
@@ -383,7 +380,6 @@ public class driver : MonoBehaviour {
                     }
                     if (GameObject.Find("Rail5").GetComponent<ToggleRail>().railOn == true && GameObject.Find("Rail6").GetComponent<ToggleRail>().railOn == true)
                     {
-                        float randomChosen = Random.value;
                         if (Random.value < 0.5)
                         {
                             currentRail = Engine.railPaths[12];
